@@ -299,9 +299,9 @@ public class Forth
 				}
 			}
 
-			// After the last token of a body, execution returns to the saved frame at the call
-			// token, and the bottom increment moves on to the token after the call. A halt
-			// suppresses this return.
+			// After the last token of a body, or at RET, execution returns to the saved frame at
+			// the call token, and the bottom increment moves on to the token after the call. A
+			// halt suppresses this return.
 			if (word_p+1 == words.Length || endword)
 			{
 				if (!halt) 
@@ -321,6 +321,7 @@ public class Forth
 						}
 						
 						stop_exec=false;
+						endword=false;
 					}
 				}
 			}
@@ -523,8 +524,10 @@ public class Forth
 				code1 = PopInt ();
 				PushInt ((code1 >= code2) ? 1 : 0);
 				break;
+			// In a body it returns to the caller; at the top level it ends the line.
 			case "RET":
 			stop_exec=true;
+			endword=true;
 				break;
 			// BEGIN records its own index. UNTIL jumps back to it while the popped value is
 			// missing, zero or negative, and the loop increment then resumes at the token after
@@ -652,7 +655,7 @@ public class Forth
 	/// <summary>
 	/// Splits on spaces and line breaks. A double-quoted run, spaces included, becomes one token
 	/// that keeps both quotes, so '"Hello there" PRINT' gives two tokens. Text inside parentheses
-	/// is skipped up to the closing parenthesis.
+	/// is skipped, the closing parenthesis included.
 	/// </summary>
 	public static string[] SplitProgram (string input)
 	{
@@ -692,7 +695,7 @@ public class Forth
 					ch=input.Substring(i,1);
 				}
 				while (ch != ")" && i< input.Length);
-				
+				continue;
 			}
 			if (ch != " " && ch!= "\r" && ch!= "\n" ) current += ch ; else
 			{
