@@ -136,12 +136,12 @@ public class M8VirtualMachine
                 CRorNULL = true;
             }
 
-            if (PC > code.Length)
+            PC++;
+            if (PC >= code.Length)
             {
                 Debug.Log (" **** --- Code END ---- ****");
                 return;
             }
-            PC++;
         }
     }
     

@@ -58,7 +58,7 @@ public class Main : MonoBehaviour, IGameFacade
 		Debug.Log ("Going to point "+addr);
 		vm.PC=addr;
 		vm.restoring=true;
-		tb.name=string.Empty;
+		SetCharName(string.Empty);
 		tb.working=false;
 		tb.enabled=false;
 	}
@@ -218,7 +218,9 @@ public class Main : MonoBehaviour, IGameFacade
 	
 	public void ClearAll()
 	{
-	
+		vm.clearText();
+		HideChar();
+		SetCharName(string.Empty);
 	}
 	
 	public void continueExecution()

@@ -14,7 +14,10 @@ public class StoryFile
 		Debug.Log ("Loadingn story file");
 		
 		
-		string locallang = string.Empty;
+		// SETLANG writes the chosen story here; a new file holds only the "@START" slot lines.
+		string locallang = LocalData.readStringFromFile("lang.txt");
+		if (locallang == null || locallang.StartsWith("@START"))
+			locallang = string.Empty;
 		
 		if (locallang == string.Empty)
 		{
