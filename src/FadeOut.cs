@@ -46,7 +46,7 @@ public class FadeOut : MonoBehaviour
 		alpha = (float)(frames - framesLeft) / frames;
 		if (!toOpaque)
 			alpha = 1 - alpha;
-		if (framesLeft == 0 && onEnd != null)
+		if (framesLeft == 0)
 			onEnd();
 	}
 

@@ -34,18 +34,16 @@ namespace UnityEngine
     {
         internal bool started;
 
-        internal void Call(string method)
+        /// <summary>Calls the method of that name where the component has one.</summary>
+        internal object Call(string method)
         {
             MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (m != null)
-                m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
+            return m == null ? null : m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
         public void StartCoroutine(string methodName)
         {
-            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Engine.Coroutine c = new Engine.Coroutine { owner = this, name = methodName };
-            c.routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
+            Engine.Coroutine c = new Engine.Coroutine { owner = this, name = methodName, routine = (IEnumerator)Call(methodName) };
             Engine.coroutines.Add(c);
             Engine.Step(c);
         }
