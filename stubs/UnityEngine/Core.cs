@@ -18,7 +18,6 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject;
     }
 
     public class Behaviour : Component
@@ -76,7 +75,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : MonoBehaviour, new()
         {
-            T c = new T { gameObject = this, name = name };
+            T c = new T { name = name };
             components.Add(c);
             Engine.components.Add(c);
             c.Call("Awake");
