@@ -81,13 +81,13 @@ public class Main : MonoBehaviour, IGameFacade
 	
 	private void gotoToLabel(string label)
 	{
-		vm.restoring=true;
 		SetCharName(string.Empty);
 		tb.enabled=false;
 		fo.enabled=false;
 		tb.working = false;
 		if (vm.systemMode)
 		{
+		vm.restoring=true;
 		vm.systemMode = false;
 		vm.GotoAddress(label);
 		}

@@ -146,9 +146,13 @@ public class StoryTests : IDisposable
     public void CheckpointSaveLoadAndGotoLastCheckpointUseSavegameTxt()
     {
         Write("savegame.txt", "@START\n@START\nhall\n@START\n");
-        Play("{ room: CP 1 SAVE } In the room. { 2 LOAD } Not loaded. { hall: } In the hall. { GOTOLASTCP } Not back.");
+        Play("{ : POPUPMENU START \"Continue\" MENU ; room: CP 1 SAVE } In the room. { 2 LOAD } Not loaded. { hall: } In the hall. { GOTOLASTCP } Not back.");
         Assert.Equal(new[] { "@START", "room", "hall", "room" }, Slots()[..4]);
         Click("");
+        Assert.Contains("text #000000: In the hall.", screen);
+        // The wallet's menu, after a load that the story ran, goes back to the text it left.
+        Click("walletTexture");
+        Click("Continue");
         Assert.Contains("text #000000: In the hall.", screen);
         Click("");
         Assert.Contains("text #000000: In the room.", screen);
