@@ -424,7 +424,7 @@ public class Forth
 			case "+!":
 			case "incvar":
 				s1 = Pop ();
-				variables [s1] = (string)variables [s1] + Pop ();
+				variables [s1] = String.Empty + (int.Parse ((string)variables [s1] ?? "0") + int.Parse (Pop ()));
 				break;
 			case "@":
 				break;
@@ -540,8 +540,10 @@ public class Forth
                 flag = (s1 == null) || (int.Parse(s1) <= 0);
                 code1 = (int)loopStack.Pop();
 				if (flag)
+				{
                     word_p = code1;
-				loopStack.Push (code1);		
+					loopStack.Push (code1);
+				}
 				break;
 			case "FOR":
 				loop_start = int.Parse (Pop());				
@@ -553,7 +555,7 @@ public class Forth
 			case "NEXT":
 				loop_i += loop_inc;
                 code1 = (int)loopStack.Pop();
-				if (loop_end != loop_i) 
+				if (loop_inc > 0 ? loop_i < loop_end : loop_i > loop_end) 
 				{
 					word_p=code1;
 					loopStack.Push(code1);
@@ -678,7 +680,7 @@ public class Forth
 				{
 					i++;
 					current += ch;
-					ch=input.Substring(i,1);
+					ch=(i < input.Length) ? input.Substring(i,1) : string.Empty;
 				}
 				while (ch != "\"" && i< input.Length);
 				
@@ -692,7 +694,7 @@ public class Forth
 				do
 				{
 					i++;
-					ch=input.Substring(i,1);
+					ch=(i < input.Length) ? input.Substring(i,1) : string.Empty;
 				}
 				while (ch != ")" && i< input.Length);
 				continue;
