@@ -50,11 +50,11 @@ public class BitmapLayer : MonoBehaviour
         if (char1 != null)
         {
             //convert old coor to new
-            int x = c1x * (Screen.width / 480);
-            int y = c1y * (Screen.height / 320) + (int)(Screen.height * 0.1f);
+            int x = (int)(c1x * (Screen.width / 480f));
+            int y = (int)(c1y * (Screen.height / 320f)) + (int)(Screen.height * 0.1f);
             
             //Calculate image width and height
-            float proportion = char1.height / char1.width;
+            float proportion = (float)char1.width / char1.height;
             int FH = (int)(Screen.height * 0.9f);
             int FW = (int)(FH * proportion);
             

@@ -110,7 +110,7 @@ public class StoryTests : IDisposable
     {
         Play("{ lake SETBKG 100 0 alice SETCHAR \"Bob\" SETNAME #FF8000 SETCOLOR } Hi. { HIDECHAR } Bye.");
         Assert.Contains("image lake at 0,0 1280x800", screen);
-        Assert.Contains("image alice at 200,80 720x720", screen);
+        Assert.Contains("image alice at 266,80 360x720", screen);
         Assert.Contains("text #FF8000: Hi.", screen);
         Assert.Contains("text #FF8000: Bob", screen);
         Click("");
