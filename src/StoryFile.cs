@@ -46,7 +46,7 @@ public class StoryFile
 		
 		TextAsset txt = Resources.Load("0_SRC/"+locallang, typeof(TextAsset)) as TextAsset;
 		string line;
-		string[] lines = txt.text.Split('\n');
+		string[] lines = (txt.text + "\n").Split('\n');
 		
 		int i=0;
 		line = lines[i];

@@ -34,11 +34,11 @@ public class StoryTests : IDisposable
         return screen = Engine.Still();
     }
 
-    /// <summary>Starts the story as tsn_en, beside the shipped pictures.</summary>
+    /// <summary>Starts the story as tsn_en, with no newline at its end, beside the shipped pictures.</summary>
     string Play(string story)
     {
         Application.dataPath = dir;
-        Write("Resources/0_SRC/tsn_en.txt", story + "\n");
+        Write("Resources/0_SRC/tsn_en.txt", story);
         foreach (string png in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*.png", SearchOption.AllDirectories))
             Write(Path.GetRelativePath(AppContext.BaseDirectory, png), null, png);
         return Start();
