@@ -30,7 +30,7 @@ public class LocalData
         string newcontent = String.Empty;
         
         for (int i=0; i<saveFiles.Length; i++)
-            newcontent += saveFiles [i] + "\n";
+            newcontent += (i > 0 ? "\n" : String.Empty) + saveFiles [i];
 
         writeStringToFile (newcontent, filename);
     }

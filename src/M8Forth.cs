@@ -210,7 +210,7 @@ public class M8Forth:Forth
             case "AUTOMENU":
                 game.HideChar ();
                 opt = PopString ();
-                label = Pop ();
+                label = (opt == "START") ? null : Pop ();
                 i = 0;
                 options.Clear ();
                 labels.Clear ();
@@ -221,7 +221,7 @@ public class M8Forth:Forth
                
                     i++;
                     opt = PopString ();
-                    label = Pop ();
+                    label = (opt == "START") ? null : Pop ();
                 }
                 game.ShowMenu (options.ToArray ());
            
