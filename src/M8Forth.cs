@@ -22,7 +22,7 @@ public class M8Forth:Forth
     /// Holds the label of the last block marker that ran; CP copies it into last_cp.
     /// </summary>
     public string currentBlock;
-    public string last_cp = "@start";
+    public string last_cp;
     
     public M8Forth(IGameFacade _game)
     {
@@ -36,7 +36,6 @@ public class M8Forth:Forth
         labels = new List<string>();
         isSystem = false;
         gotoAddr = null;
-        currentBlock = null;
         last_cp = "@START";
         currentBlock = String.Empty;
     }
@@ -237,11 +236,12 @@ public class M8Forth:Forth
                 halt = true;
                 return true;
             case "SETMENU":
-                // Pops offset, then height, then alignment, so alignment is pushed first.
-                string localoffset = Pop ();
-                string localheight = Pop ();
-                int localalignment = PopInt ();
-                game.SetMenuStyle (localoffset, localheight, localalignment);
+                // Pops the sprite, then the selected sprite, then the transparency, so the
+                // transparency is pushed first.
+                string sprite = Pop ();
+                string selectedSprite = Pop ();
+                int transparency = PopInt ();
+                game.SetMenuStyle (sprite, selectedSprite, transparency);
                 return true;
             case "SHOWLINKS":
                 game.ShowLinks ();
