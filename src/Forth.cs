@@ -42,8 +42,7 @@ public class Forth
 	public static bool isNumeric (string n)
 	{
         double res;
-        bool flag = double.TryParse(n, out res);
-		return flag;
+        return double.TryParse(n, out res);
 	}
 
 	
@@ -124,10 +123,6 @@ public class Forth
             i++;
 		}
 
-        if (dictionary[word] != null)
-        {
-            dictionary[word] = null;
-        }
         dictionary[word] = newword.ToArray();
         dbg("Registering -" + word + "- "+word2string(word));
         return word_p;
@@ -188,8 +183,7 @@ public class Forth
 	{
         if (retStack.Count > 0)
         {
-            RetStackItem r = retStack.Pop();
-			return r;
+			return retStack.Pop();
         }
 		else
 			return null;
@@ -354,8 +348,8 @@ public class Forth
 	protected virtual bool NativeWord (string word)
 	{
 		string s1, s2="";
-		int r, r2;
-		int code1,code2,code3,code4;
+		int r;
+		int code1,code2;
 		bool flag;
 
 		switch (word)
@@ -490,9 +484,7 @@ public class Forth
                     word_p = skipToWords("THEN", "ELSE", word_p, words);
 				break;
 			case "ELSE":
-				flag=true;
-				if (flag)
-                    word_p = skipToWord("THEN", word_p, words);
+				word_p = skipToWord("THEN", word_p, words);
 				break;
             case "=":
                 code2 = PopInt();
@@ -645,13 +637,7 @@ public class Forth
 	{
 		if (s == null) return string.Empty;
 		
-		char[] q = new char[1];
-		q [0] = '\"';
-
-		string r = s.TrimStart (q);
-		r = r.TrimEnd (q);
-		
-		return r;
+		return s.Trim ('\"');
 	}
 	
 	/// <summary>
