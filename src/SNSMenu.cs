@@ -33,10 +33,6 @@ public class SNSMenu :  MonoBehaviour
 		GUILayout.BeginArea (new Rect(0,Screen.height*.7f,Screen.width,Screen.height*.3f));
 		GUILayout.BeginHorizontal();
 
-		int boxw = (int)(Screen.width*0.8f) / 3;
-		float ratio =  twitter.width / twitter.height;
-		int boxh = (int)((float)boxw*ratio);
-
 		GUILayoutOption [] op = {GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true)};
 		
 		if (GUILayout.Button(twitter,op))

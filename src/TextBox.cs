@@ -139,7 +139,7 @@ public class TextBox : BasicUI
 		
 		float ww = skin.GetStyle("Label").CalcSize(new GUIContent(Name)).x;
 		
-		float nw = skin.GetStyle("Label").CalcSize(new GUIContent(Name)).x+40;
+		float nw = ww+40;
 		float nh = boxh*.3f;
 		GUI.BeginGroup (new Rect(originalWidth/2-boxw/2,originalHeight-(boxh)-10,boxw,boxh));
 
@@ -147,15 +147,15 @@ public class TextBox : BasicUI
 		{
 		GUI.color = new Color(1.0f,1.0f,1.0f,0.8f);
 		GUI.DrawTexture(new Rect(0,0,boxw,boxh),box,ScaleMode.StretchToFill,true);
-		byte a = (byte)((TextColor >> 16) & 0xFF);
-		byte b = (byte)((TextColor >> 8) & 0xFF);
-		byte c = (byte)(TextColor  & 0xFF);
+		byte r = (byte)((TextColor >> 16) & 0xFF);
+		byte g = (byte)((TextColor >> 8) & 0xFF);
+		byte b = (byte)(TextColor  & 0xFF);
 				
 		GUI.skin.label.normal.textColor = new Color32(0x00, 0x00, 0x00, 0xFF);
 		GUI.Label (new Rect(31,31, boxw-30, boxh)
 		, str);
 
-		GUI.skin.label.normal.textColor = new Color32(a, b, c, 0xFF);
+		GUI.skin.label.normal.textColor = new Color32(r, g, b, 0xFF);
 		GUI.Label (new Rect(30,30, boxw-30, boxh)
 		, str);
 		}
@@ -166,12 +166,11 @@ public class TextBox : BasicUI
 			
 			GUI.BeginGroup (new Rect(originalWidth/2+boxw/2-nw,originalHeight-(boxh)-10-nh-10,nw,nh));
 			GUI.DrawTexture(new Rect(0,0,nw,nh),namebox,ScaleMode.StretchToFill,true);
-			GUI.skin.label.normal.textColor = Color.yellow;
-			byte a = (byte)((TextColor >> 16) & 0xFF);
-			byte b = (byte)((TextColor >> 8) & 0xFF);
-			byte c = (byte)(TextColor  & 0xFF);
+			byte r = (byte)((TextColor >> 16) & 0xFF);
+			byte g = (byte)((TextColor >> 8) & 0xFF);
+			byte b = (byte)(TextColor  & 0xFF);
 			
-			GUI.skin.label.normal.textColor = new Color32(a, b, c, 0xFF);
+			GUI.skin.label.normal.textColor = new Color32(r, g, b, 0xFF);
 			
 			float hh = skin.GetStyle("Label").CalcSize(new GUIContent(Name)).y;
 			
@@ -280,7 +279,6 @@ public class TextBox : BasicUI
 			
 			var outputLines = new System.Collections.Generic.List<string>();
 			string sentenceSoFar = string.Empty;
-			int linenum = 0;
 			
 			foreach (string word in sentenceParts)
 			{
@@ -297,7 +295,6 @@ public class TextBox : BasicUI
 					{
 						sentenceSoFar = string.Empty;
 					}
-					linenum++;
 				}
 				else
 					sentenceSoFar += string.IsNullOrEmpty(sentenceSoFar) ? word : " " + word;
@@ -314,7 +311,6 @@ public class TextBox : BasicUI
 			
 			var outputLines = new System.Collections.Generic.List<string>();
 			string sentenceSoFar = string.Empty;
-			int linenum = 0;
 			
 			for (int i=0;i<sentence.Length;i++)
 			{
@@ -333,10 +329,9 @@ public class TextBox : BasicUI
 						sentenceSoFar = string.Empty;
 						i++;
 					}
-					linenum++;
 				}
 				else
-					sentenceSoFar += string.IsNullOrEmpty(sentenceSoFar) ? word : word;
+					sentenceSoFar += word;
 			}
 			
 			Debug.Log("Adding " + sentenceSoFar);

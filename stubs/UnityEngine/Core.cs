@@ -261,7 +261,6 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
     }
 
     public struct Color32
