@@ -69,7 +69,6 @@ public class LocalData
             {
                 FileStream file = new FileStream (path, FileMode.Open, FileAccess.Read);
                 StreamReader sr = new StreamReader (file);
-                r = null;
                 r = sr.ReadToEnd ();
                 sr.Close ();
                 file.Close ();

@@ -53,8 +53,7 @@ public class StoryFile
 		i++;
 		while ((i <lines.Length))
 		{
-			string line2 = line.Replace("  "," ");
-			line2 = line.Replace(" ",string.Empty);
+			string line2 = line.Replace(" ",string.Empty);
 			if ((line.Length > 0) && (line.Trim().Length>0) && (line2.Length>0) && (line!=" ") && (line!="\r") && (!line.StartsWith("#")))
 			{
 				text = text + line+" ";
