@@ -94,8 +94,8 @@ public class M8VirtualMachine
             return;
         }
         
-        bool CRorNULL = false;
-        while (!CRorNULL)
+        bool paused = false;
+        while (!paused)
         {
             //Execute a line
             string currentLine = code.GetLine (PC);
@@ -118,7 +118,7 @@ public class M8VirtualMachine
                     // Keeps PC on the paused line so the next call re-executes it and exec resumes
                     // from its saved frame.
                     PC--;
-                    CRorNULL = true;
+                    paused = true;
                 } 
             } else
             {
@@ -133,7 +133,7 @@ public class M8VirtualMachine
                     game.ShowText (currentLine);
                 }
                         
-                CRorNULL = true;
+                paused = true;
             }
 
             PC++;
