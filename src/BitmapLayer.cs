@@ -9,7 +9,6 @@ public class BitmapLayer : MonoBehaviour
 {
     public Texture2D bg;
     Texture2D char1;
-    Texture2D char2;
     int c1x, c1y;
 
     void Start ()

@@ -31,7 +31,6 @@ public class Forth
 	protected bool halt;
 	protected bool endword;
 	int word_p;
-	string[] currentMainProgram;
 	string[] words;
 
     public Forth ()

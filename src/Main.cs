@@ -14,8 +14,6 @@ public class Main : MonoBehaviour, IGameFacade
 	
 	bool menuMode;
 	
-	string lastchar;
-	
 	bool startVM;
 	
 	void Start ()

@@ -6,7 +6,6 @@ public class Menu :  MonoBehaviour
 	Texture2D buttonTexture;
 	Texture2D selButtonTexture;
 	
-	int numberOfButtons;
 	string[] options;
 	
 	public delegate void OnFinishType(int selection);
@@ -40,8 +39,6 @@ public class Menu :  MonoBehaviour
 			
 	void OnGUI() 
 	{
-		float aspect = (float)Screen.width *.8f;
-		
 		GUI.depth = 0;
 		GUI.skin = skin;
 
